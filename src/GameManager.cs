@@ -967,6 +967,7 @@ public class GameManager : MonoBehaviour {
             if(g_Blocks[i,9]!=null) {
                 if(g_Blocks[i,9].tag=="BLOCK") {
                     Fail();                 
+                    break;
                 }
             }
         }
