@@ -85,9 +85,12 @@ public static class Scene {
         shop.AddComponent<Animation>().endPositions["Open"] = Vector3.zero;
         Label("ShopCoin", shop, 0, 500);
         Obj("CoinSprite", shop).AddComponent<UISprite>();
-        Button("LoginButton", shop, () => { }).AddComponent<UISprite>();
+        Button("LoginButton", shop, () => Buttons.OnLogin()).AddComponent<UISprite>();
         Button("WatchContinueButton", shop, () => Buttons.OnWatchVideo());
-        for (int i = 1; i <= 20; i++) Button("BallSkin" + i, shop, () => { });
+        for (int i = 0; i < 20; i++) {
+            int idx = i;
+            Button("BallSkin" + (i + 1), shop, () => Buttons.OnBallSkin(idx));
+        }
         Button("ShopExitButton", shop, () => Buttons.OnShopExit());
 
         GameObject achivement = Obj("Achivement", uiRoot, OFFSCREEN);

@@ -76,6 +76,40 @@ public class ButtonManager : MonoBehaviour {
         SetMode(CGame.GameMode.Shop);
     }
 
+    /// <summary>
+    /// Signs out when signed in and in when signed out; the login sprite then shows the new state.
+    /// </summary>
+    public void OnLogin() {
+        if (MultiPlayMenuManager._instance.Authenticated) {
+            MultiPlayMenuManager._instance.SignOut();
+        } else {
+            MultiPlayMenuManager._instance.SignIn();
+        }
+        CGame._Instantiate.ChangeGameMode(CGame.GameMode.Shop);
+    }
+
+    /// <summary>
+    /// An owned skin is selected; a locked one costs 100 coins times its index and is bought and
+    /// selected when the coins cover it, else nothing changes.
+    /// </summary>
+    public void OnBallSkin(int idx) {
+        GameManager gm = GameManager._Instantiate;
+        if (gm.bBallSkins[idx] == false) {
+            int iPrice = 100 * idx;
+            if (gm.iCoin < iPrice) {
+                return;
+            }
+            gm.iCoin -= iPrice;
+            gm.bBallSkins[idx] = true;
+        }
+        gm.iBallSkinIDX = idx;
+        gm.prevCoin = gm.iCoin;
+        gm.g_Shop_CoinLabel.GetComponent<UILabel>().text = "" + gm.iCoin;
+        gm.refresh_ShopCoin();
+        CGame._Instantiate.OnSaveInvenData();
+        MultiPlayMenuManager._instance.SaveProgress();
+    }
+
     public void OnAchivement() {
         SetMode(CGame.GameMode.Acivement);
     }
