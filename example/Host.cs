@@ -123,6 +123,7 @@ public static class Host {
         if (label != null) line.Append("  " + g.name + "=" + label.text);
         else if (g.GetComponent<UIButton>() != null) line.Append("  " + g.name + (sprite != null ? "(" + sprite.spriteName + ")" : ""));
         else if (markers.Contains(g.name)) line.Append("  " + g.name);
+        else if (g.GetComponent<UIScrollView>() != null) line.Append("  " + g.name + "(y=" + Math.Round(g.transform.localPosition.y) + ")");
         foreach (Transform t in g.transform) PrintWidgets(t.gameObject, line, subPanels);
     }
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using GooglePlayGames;
 using UnityEngine;
 
 /// <summary>
@@ -112,10 +114,38 @@ public class ButtonManager : MonoBehaviour {
 
     public void OnAchivement() {
         SetMode(CGame.GameMode.Acivement);
+        bool[] bUnlocked = MultiPlayMenuManager._instance.mProgress.data.mUnlockedAchievement;
+        for (int i = 0; i < bUnlocked.Length; ++i) {
+            int k = i + 1;
+            UILabel label = GameObject.Find("Achivement" + k).GetComponent<UILabel>();
+            if (bUnlocked[i]) {
+                label.text = "Clear";
+            } else {
+                label.text = "Lock";
+            }
+        }
     }
 
+    /// <summary>
+    /// Lists the top scores under LeaderBoard_Bar, best first. The screen is shown first, as each
+    /// entry's Leader_PfInfo finds LeaderBoard_Bar when it wakes.
+    /// </summary>
     public void OnLeaderBoard() {
         SetMode(CGame.GameMode.LeaderBoard);
+        Transform tr_Bar = GameObject.Find("LeaderBoard_Bar").transform;
+        for (int i = 0; i < tr_Bar.childCount; ++i) {
+            Destroy(tr_Bar.GetChild(i).gameObject);
+        }
+
+        GameObject g_Info = Resources.Load("Prefeb/Leader_PfInfo") as GameObject;
+        List<LeaderboardScore> scores = MultiPlayMenuManager._instance.LoadScores();
+        for (int i = 0; i < scores.Count; ++i) {
+            GameObject g = Instantiate(g_Info, Vector3.zero, Quaternion.identity, tr_Bar);
+            g.transform.localPosition = new Vector2(0, -100 * i);
+            g.transform.Find("rank").GetComponent<UILabel>().text = "" + scores[i].rank;
+            g.transform.Find("name").GetComponent<UILabel>().text = scores[i].userName;
+            g.transform.Find("score").GetComponent<UILabel>().text = "" + scores[i].value;
+        }
     }
 
     /// <summary>
