@@ -321,13 +321,13 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only while the coin animation is already running is the step size recomputed for the new
-    /// total; otherwise the caller starts the animation itself.
+    /// Starts the coin count-up from the old total, stepping a tenth of the gain, unless one is
+    /// already running.
     /// </summary>
     public void getCoin(int addCoin) {
         iAddCoinPrevCount = iCoin;
         iCoin += addCoin;
-        if(bAddCoin==true) {
+        if(bAddCoin==false) {
             bAddCoin = true;
             iCoinGap = iCoin - iAddCoinPrevCount;
             iCoinGap *= 0.1f;
@@ -1137,6 +1137,7 @@ public class GameManager : MonoBehaviour {
     public void OnShopWatchVideoCoinAdd() {
         iShopCoin = iCoin;
         iCoin += 100;    
+        prevCoin = iCoin;
         bShopWatchVideo = true;
 
         iShopCoinGap = iCoin - iShopCoin;

@@ -64,6 +64,18 @@ public class JobTests {
     }
 
     [Fact]
+    public void CoinTakenByABall_CountsUpOnCoinTextAtOnce() {
+        G.Start();
+        G.Play();
+        G.Put("Coin", 3, 7);
+        Host.Drag(360, 900, 360, 300);
+        for (int i = 0; i < 600 && G.GM.iCoin == 0; i++) Engine.Frame();
+        Host.Wait(0.25f);
+        Assert.True(G.GM.bShoot);
+        Assert.Equal("1", G.Text("CoinText"));
+    }
+
+    [Fact]
     public void TurnEnd_SpawnsARowAndStepsTheRowsDown() {
         G.Start();
         G.Play();

@@ -13,6 +13,10 @@ public class ShopTests {
         Assert.True(Host.Click("WatchContinueButton"));
         Host.Wait(1);
         Assert.Equal("130", G.Text("ShopCoin"));
+        Engine.SendMessageAll("OnApplicationQuit");
+        G.Start(G.Dir);
+        Assert.Equal(130, G.GM.iCoin);
+        Host.Click("ShopButton");
 
         Assert.Equal("log in", Sprite("LoginButton"));
         Host.Click("LoginButton");
