@@ -57,7 +57,7 @@ namespace UnityEngine {
                 return transform.parent.gameObject.activeInHierarchy;
             }
         }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+        public bool active { get { return activeInHierarchy; } }
 
         public void SetActive(bool value) {
             if (bActive == value) return;
@@ -68,16 +68,6 @@ namespace UnityEngine {
         public T GetComponent<T>() {
             foreach (Component c in components) {
                 if (c is T t) return t;
-            }
-            return default(T);
-        }
-
-        public T GetComponentInChildren<T>() {
-            T t = GetComponent<T>();
-            if (t != null) return t;
-            foreach (Transform child in transform.children) {
-                t = child.gameObject.GetComponentInChildren<T>();
-                if (t != null) return t;
             }
             return default(T);
         }
@@ -105,7 +95,6 @@ namespace UnityEngine {
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         internal Component CloneFields() { return (Component)MemberwiseClone(); }
     }
 

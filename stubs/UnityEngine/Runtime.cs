@@ -83,15 +83,13 @@ namespace UnityEngine {
     }
 
     public class ParticleSystem : Component {
-        public int iPlayed;
-        public void Play() { iPlayed++; }
+        public void Play() { }
     }
 
     public class AudioClip : Object { }
 
     public class AudioSource : Behaviour {
-        public int iPlayed;
-        public void PlayOneShot(AudioClip clip, float volume) { iPlayed++; }
+        public void PlayOneShot(AudioClip clip, float volume) { }
     }
 
     public static class AudioListener {
