@@ -935,6 +935,7 @@ public class GameManager : MonoBehaviour {
                 fShootLongTime = 0.0f;
                 AchievementsStageCheck();
                 AchievementsMonsterCheck();
+                prevCoin = iCoin;
             }
         }
     }
@@ -998,7 +999,7 @@ public class GameManager : MonoBehaviour {
 
         int iGW = (iGameWave - 1);
         Label_Wave.text = "" + iGW;
-        if (iGW > iBestWave) {
+        if (iGW > iBestWave && bFail == false) {
             bNewRecode = true;
             iBestWave = iGW - 1;
             Label_BestWave.text = "" + iGW;
@@ -1122,6 +1123,7 @@ public class GameManager : MonoBehaviour {
                 if(g_Blocks[i,j]!=null) {
                     if(g_Blocks[i,j].GetComponent<Block>()!=null) {
                         g_Blocks[i, j].GetComponent<Block>().OnDeath();
+                        g_Blocks[i, j] = null;
                     }
                 }
             }            

@@ -125,6 +125,26 @@ public class JobTests {
     }
 
     [Fact]
+    public void VideoContinue_IsSavedWithoutTheZombiesItKilled() {
+        G.Start();
+        G.Play();
+        G.Put("Zombie", 0, 8, 500);
+        G.Turn(100);
+        string wave = G.Text("Wave");
+        Host.Click("F_WatchContinueButton");
+        Engine.SendMessageAll("OnApplicationPause", true);
+
+        G.Start(G.Dir);
+        Assert.Equal(CGame.GameMode.Play, G.Game.mode);
+        Assert.Equal(wave, G.Text("Wave"));
+        for (int y = 5; y < 10; y++) Assert.Equal(0, G.Count(Host.Board(), y, G.IsZombie));
+        G.Put("Zombie", 3, 8, 500);
+        G.Turn(100);
+        Assert.Equal(CGame.GameMode.Ending, G.Game.mode);
+        Assert.False(G.Shown("F_WatchContinueButton"));
+    }
+
+    [Fact]
     public void Pause_ShowsLabelsFlipsSoundContinuesRestartsAndExits() {
         G.Start();
         G.Play();

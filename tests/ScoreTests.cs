@@ -40,6 +40,36 @@ public class ScoreTests {
     }
 
     [Fact]
+    public void Achievement_KillCoinsAreInThePauseSaveAfterTheTurn() {
+        G.Start();
+        G.Play();
+        G.GM.Acvs_Kill_Mummy = 100;
+        G.Turn();
+        int coins = G.GM.iCoin;
+        Assert.True(coins >= 100);
+        Engine.SendMessageAll("OnApplicationPause", true);
+        G.Start(G.Dir);
+        Assert.Equal("" + coins, G.Text("CoinText"));
+    }
+
+    [Fact]
+    public void GameOver_TheLostTurnIsNoNewBest() {
+        G.Start();
+        G.Play();
+        G.Turn();
+        G.Put("Zombie", 0, 8, 500);
+        G.Turn();
+        string best = G.Text("Label_Best");
+        string board = File.ReadAllText(Path.Combine(G.Dir, "leaderboard.txt"));
+        Host.Click("F_RestartButton");
+        G.Turn();
+        G.Put("Zombie", 0, 8, 500);
+        G.Turn();
+        Assert.Equal(best, G.Text("Label_Best"));
+        Assert.Equal(board, File.ReadAllText(Path.Combine(G.Dir, "leaderboard.txt")));
+    }
+
+    [Fact]
     public void LeaderBoard_ListsTheNewBestAmongOthersAndSpringsBackToTheTop() {
         G.Start();
         Directory.CreateDirectory(G.Dir);
