@@ -472,6 +472,7 @@ public class GameManager : MonoBehaviour {
             for (int y = 0; y < MAX_HEIGHT_CELL; ++y) {
                 if (g_Blocks[x, y] != null) {
                     Destroy(g_Blocks[x, y]);
+                    g_Blocks[x, y] = null;
                 }
             }
         }
@@ -735,9 +736,7 @@ public class GameManager : MonoBehaviour {
                         if(BombNearBlock(i,j)==false) {
                             Destroy(g_Blocks[i, j]);
                             bombCount--;
-                        }
-
-                        if(j>=6) {
+                        } else if(j>=6) {
                             Destroy(g_Blocks[i, j]);
                             bombCount--;
                         }
@@ -1001,7 +1000,7 @@ public class GameManager : MonoBehaviour {
         Label_Wave.text = "" + iGW;
         if (iGW > iBestWave && bFail == false) {
             bNewRecode = true;
-            iBestWave = iGW - 1;
+            iBestWave = iGW;
             Label_BestWave.text = "" + iGW;
         }
         int ballCount = iBallCount + iAddBallCount;
@@ -1053,7 +1052,7 @@ public class GameManager : MonoBehaviour {
 
         if(k>iBestWave) {
             bNewRecode = true;
-            iBestWave = k-1;
+            iBestWave = k;
             Label_BestWave.text = "" + k;            
         }
 
@@ -1192,9 +1191,9 @@ public class GameManager : MonoBehaviour {
             coin_scale -= th_coin_scale * fShopWatchTime;
 
             g_Shop_Coin.transform.localScale 
-                = coin_scale;
-            g_Shop_CoinLabel.transform.localScale
                 = shop_scale;
+            g_Shop_CoinLabel.transform.localScale
+                = coin_scale;
 
             if(fShopWatchTime>1f) {
                 int iGain = (int)iShopCoinGap;
@@ -1289,7 +1288,7 @@ public class GameManager : MonoBehaviour {
             _cs -= th_scale * fFailTime;
             _es -= th_ADD_scale * fFailTime;
 
-            g_Fail_MyCoin.transform.localScale = _es;
+            g_Fail_MyCoin.transform.localScale = _cs;
             g_Fail_MyCoinText.transform.localScale = _es;
 
             if (fFailTime>1.0f) {
@@ -1555,8 +1554,8 @@ public class GameManager : MonoBehaviour {
             int i, count = iBallCount + iAddBallCount;
             for (i=0; i<count*2; ++i) {
                 balls.Add(Instantiate(g_Ball, Vector3.zero, Quaternion.identity, g_BallParent.transform));
-                GameObject g = balls[iBallCount + i] as GameObject;
-                g.GetComponent<Ball>().setIdx(iBallCount + i);
+                GameObject g = balls[balls.Count - 1] as GameObject;
+                g.GetComponent<Ball>().setIdx(balls.Count - 1);
                 g.GetComponent<Ball>().setSkinIdx(iBallSkinIDX);
             }
         }

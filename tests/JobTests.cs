@@ -87,7 +87,7 @@ public class JobTests {
         }
         Assert.Equal(1, G.Count(after, 2, c => c == "+"));
         Assert.Equal("2", G.Text("Wave"));
-        Assert.Equal("1", G.Text("BestText"));
+        Assert.Equal("2", G.Text("BestText"));
     }
 
     [Fact]
@@ -152,7 +152,7 @@ public class JobTests {
         Assert.True(Host.Click("PauseButton"));
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("2", G.Text("PNow_Text"));
-        Assert.Equal("1", G.Text("PBest_Text"));
+        Assert.Equal("2", G.Text("PBest_Text"));
         Assert.True(Host.Click("P_SoundButton"));
         Assert.False(SoundManager._Instantiate.bVolum);
         Assert.Equal("sound off", G.Game.U_Pause_Sound.spriteName);

@@ -66,6 +66,16 @@ public class RuleTests {
     }
 
     [Fact]
+    public void BallPool_GrowsNearItsSizeAndNumbersEachNewBall() {
+        G.Start();
+        G.Play();
+        G.GM.iAddBallCount = 950;
+        Host.Drag(360, 900, 250, 300);
+        Assert.Equal(1000 + 951 * 2, G.GM.balls.Count);
+        for (int i = 0; i < G.GM.balls.Count; i++) Assert.Equal(i, ((GameObject)G.GM.balls[i]).GetComponent<Ball>().idx);
+    }
+
+    [Fact]
     public void HasBlock_OnlyForAZombieOnTheGrid() {
         StartOnEmptyBoard();
         G.Put("Zombie", 0, 0);

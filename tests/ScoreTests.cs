@@ -53,14 +53,17 @@ public class ScoreTests {
     }
 
     [Fact]
-    public void GameOver_TheLostTurnIsNoNewBest() {
+    public void GameOver_StoresTheWaveReachedAndTheLostTurnIsNoNewBest() {
         G.Start();
         G.Play();
         G.Turn();
+        G.GM.iBestWave = 1;
         G.Put("Zombie", 0, 8, 500);
         G.Turn();
         string best = G.Text("Label_Best");
         string board = File.ReadAllText(Path.Combine(G.Dir, "leaderboard.txt"));
+        Assert.Equal("2", best);
+        Assert.Contains(";Player;2;", board);
         Host.Click("F_RestartButton");
         G.Turn();
         G.Put("Zombie", 0, 8, 500);
@@ -87,7 +90,7 @@ public class ScoreTests {
         foreach (Transform entry in bar) names.Add(entry.Find("name").GetComponent<UILabel>().text);
         Assert.Equal(new[] { "Alice", "Player", "Bob" }, names);
         Assert.Equal("2", bar.GetChild(1).Find("rank").GetComponent<UILabel>().text);
-        Assert.Equal("1", bar.GetChild(1).Find("score").GetComponent<UILabel>().text);
+        Assert.Equal("2", bar.GetChild(1).Find("score").GetComponent<UILabel>().text);
 
         Host.Drag(300, 800, 300, 500);
         Host.Wait(1);
