@@ -53,7 +53,7 @@ public class Ball : MonoBehaviour {
             Block b = coll.gameObject.GetComponent<Block>();
             b.Hit();
             if (bColl == false) {
-                gm.OnCollsionBallCounting();
+                gm.OnCollisionBallCounting();
                 bColl = true;
             }
             if (gm.bFadeBall) {

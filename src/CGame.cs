@@ -14,7 +14,7 @@ public class CGame : MonoBehaviour
         LeaderBoard
     };
 
-    public GameObject g_Tiltle;
+    public GameObject g_Title;
     public GameObject g_PlayButton;    
     public GameObject g_AcivementButton;    
     public GameObject g_ShopButton;
@@ -76,7 +76,7 @@ public class CGame : MonoBehaviour
 
     public GameObject g_Began;
     public GameObject g_Drag;
-    private float fHandGuidTimer;
+    private float fHandGuideTimer;
 
     private bool bBigScreen;
 
@@ -84,7 +84,7 @@ public class CGame : MonoBehaviour
     {
         CGame._Instantiate = this;        
 
-        // The screen size is taken once here. calcurateTargetPos keeps using these values even if
+        // The screen size is taken once here. calculateTargetPos keeps using these values even if
         // the resolution changes later.
         mScreenWidth = Screen.width;
         mScreenHeight = Screen.height;
@@ -135,7 +135,7 @@ public class CGame : MonoBehaviour
         g_Pause.transform.localPosition = Vector2.zero;
         g_Fail.transform.localPosition = Vector2.zero;
 
-        g_Tiltle = GameObject.Find("MainTitle");
+        g_Title = GameObject.Find("MainTitle");
         g_PlayButton = GameObject.Find("PlayButton");
         g_AcivementButton = GameObject.Find("AchivementButton");
         g_LeaderBoardButton = GameObject.Find("LeaderBoardButton");
@@ -174,8 +174,8 @@ public class CGame : MonoBehaviour
         NGUITools.SetActive(g_Began, false);
         NGUITools.SetActive(g_Drag, false);
 
-        // Check Invneventoity Save Data 
-        OnLoadInvenDate();
+        // Check Inventory Save Data
+        OnLoadInvenData();
         // Inventory loads first, and the in-progress game loads after it. The game load writes
         // skins and coins again when a saved game is playing.
         OnLoadData();
@@ -219,7 +219,7 @@ public class CGame : MonoBehaviour
     }
 
     // 인벤토리 저장 불러오기
-    public void OnLoadInvenDate()
+    public void OnLoadInvenData()
     {
         GameManager._Instantiate.Acvs_Kill_Mummy = MultiPlayMenuManager._instance.mProgress.data.Acvs_Kill_Mummy;
         GameManager._Instantiate.Acvs_Kill_RedHat = MultiPlayMenuManager._instance.mProgress.data.Acvs_Kill_RedHat;
@@ -304,7 +304,7 @@ public class CGame : MonoBehaviour
         MultiPlayMenuManager._instance.mProgress.data.iBallCount = GameManager._Instantiate.prevBallCount + GameManager._Instantiate.prevAddBallCount;
         MultiPlayMenuManager._instance.mProgress.data.fPlayerPos = GameManager._Instantiate.prevPosX;
 
-        // Coins are saved from prevCoin, not iCoin. OnLoadInvenDate and OnLoadData both set
+        // Coins are saved from prevCoin, not iCoin. OnLoadInvenData and OnLoadData both set
         // prevCoin from the saved coins so the two stay in step.
         MultiPlayMenuManager._instance.mProgress.data.iCoin = GameManager._Instantiate.prevCoin;
 
@@ -338,7 +338,7 @@ public class CGame : MonoBehaviour
     public void OnLoadData()
     {
         // With no game in progress, the board, wave and position are left as they are. The
-        // inventory values were already loaded by OnLoadInvenDate.
+        // inventory values were already loaded by OnLoadInvenData.
         if (MultiPlayMenuManager._instance.mProgress.data.isPlaying == false)
         {
             return;
@@ -455,13 +455,13 @@ public class CGame : MonoBehaviour
         {
             // The idle timer runs while no aim is ready or no shot is flying. It is reset to zero
             // whenever the hint is hidden.
-            if (bShootReady == false || GameManager._Instantiate.bShoot == false){ fHandGuidTimer += Time.deltaTime; }
+            if (bShootReady == false || GameManager._Instantiate.bShoot == false){ fHandGuideTimer += Time.deltaTime; }
 
             if(bShootReady == false)
             {
                 // The hand hint appears after more than 3 seconds of idle time with no drag past
                 // the aiming threshold.
-                if (fHandGuidTimer > 3)
+                if (fHandGuideTimer > 3)
                 {
                     NGUITools.SetActive(g_Hand, true);
                 }
@@ -474,14 +474,14 @@ public class CGame : MonoBehaviour
             // 슛 이펙트중일때는 핸드모션안보이게
             if (GameManager._Instantiate.bShoot == true)
             {
-                fHandGuidTimer = 0;
+                fHandGuideTimer = 0;
                 NGUITools.SetActive(g_Hand, false);
             }
 
             // 슛 대기중일때 핸드모션 안보이게
             if (bShootReady == true)
             {
-                fHandGuidTimer = 0;
+                fHandGuideTimer = 0;
                 NGUITools.SetActive(g_Hand, false);
             }
         }
@@ -526,12 +526,12 @@ public class CGame : MonoBehaviour
         // 슛대 위치 셋팅할 변수들
         if (Input.GetMouseButtonDown(0))
         {
-            touch_Began = calcurateTargetPos(Input.mousePosition);
+            touch_Began = calculateTargetPos(Input.mousePosition);
         }
 
         if (Input.GetMouseButton(0))
         {
-            Vector2 touch_target = calcurateTargetPos(Input.mousePosition);
+            Vector2 touch_target = calculateTargetPos(Input.mousePosition);
             // The shot vector runs from the UI origin to the touch point. With the centre at (0,0)
             // it is simply the touch point itself.
             ShootVelo = touch_target - Vector2.zero;
@@ -583,7 +583,7 @@ public class CGame : MonoBehaviour
         {
             case GameMode.Menu:
                 {
-                    NGUITools.SetActive(this.g_Tiltle, true);
+                    NGUITools.SetActive(this.g_Title, true);
                     NGUITools.SetActive(this.g_PlayButton, true);
                     NGUITools.SetActive(this.g_ShopButton, true);
                     NGUITools.SetActive(this.g_AcivementButton, true);
@@ -625,7 +625,7 @@ public class CGame : MonoBehaviour
                     Btn_LeaderBoard.enabled = false;
                     Btn_Play.enabled = false;
 
-                    NGUITools.SetActive(this.g_Tiltle, false);
+                    NGUITools.SetActive(this.g_Title, false);
                     NGUITools.SetActive(this.g_PlayButton, false);
                     NGUITools.SetActive(this.g_ShopButton, false);
                     NGUITools.SetActive(this.g_AcivementButton, false);
@@ -640,7 +640,7 @@ public class CGame : MonoBehaviour
                     Btn_LeaderBoard.enabled = false;
                     Btn_Play.enabled = false;
 
-                    NGUITools.SetActive(this.g_Tiltle, false);
+                    NGUITools.SetActive(this.g_Title, false);
                     NGUITools.SetActive(this.g_PlayButton, false);
                     NGUITools.SetActive(this.g_ShopButton, false);
                     NGUITools.SetActive(this.g_AcivementButton, false);
@@ -655,7 +655,7 @@ public class CGame : MonoBehaviour
                     Btn_LeaderBoard.enabled = false;
                     Btn_Play.enabled = false;
 
-                    NGUITools.SetActive(this.g_Tiltle, false);
+                    NGUITools.SetActive(this.g_Title, false);
                     NGUITools.SetActive(this.g_PlayButton, false);
                     NGUITools.SetActive(this.g_ShopButton, false);
                     NGUITools.SetActive(this.g_AcivementButton, false);
@@ -718,7 +718,7 @@ public class CGame : MonoBehaviour
         {
             case CGame.GameMode.Menu:
                 {
-                    NGUITools.SetActive(this.g_Tiltle, true);
+                    NGUITools.SetActive(this.g_Title, true);
                     NGUITools.SetActive(this.g_PlayButton, true);
                     NGUITools.SetActive(this.g_ShopButton, true);
                     NGUITools.SetActive(this.g_AcivementButton, true);
@@ -790,7 +790,7 @@ public class CGame : MonoBehaviour
     }
 
     // UI좌표계로 변경
-    public Vector2 calcurateTargetPos(Vector2 mousePos)
+    public Vector2 calculateTargetPos(Vector2 mousePos)
     {
         Vector2 tempPos = Vector2.zero;
 

@@ -119,7 +119,7 @@ public class GameManager : MonoBehaviour {
 
     #region Pause
     public UILabel UL_Pause_Best = null;
-    public UILabel UL_Pasue_Wave = null;
+    public UILabel UL_Pause_Wave = null;
     #endregion
 
     #region Shop
@@ -148,7 +148,7 @@ public class GameManager : MonoBehaviour {
 
     #endregion
 
-    public bool bNewRecode = false;
+    public bool bNewRecord = false;
 
     public int prevBallCount = 0;
     public int prevAddBallCount = 0;
@@ -227,7 +227,7 @@ public class GameManager : MonoBehaviour {
         g_Fail_MyCoin = GameObject.Find("F_Coin");
         g_Fail_MyCoinText = GameObject.Find("F_CoinText");
 
-        UL_Pasue_Wave = GameObject.Find("PNow_Text").GetComponent<UILabel>();
+        UL_Pause_Wave = GameObject.Find("PNow_Text").GetComponent<UILabel>();
         UL_Pause_Best = GameObject.Find("PBest_Text").GetComponent<UILabel>();
 
         g_Shop_CoinLabel = GameObject.Find("ShopCoin");
@@ -317,7 +317,7 @@ public class GameManager : MonoBehaviour {
     public void OnPauseWaveTextUpdate() {
         int iWave = iGameWave-1;
         UL_Pause_Best.text = "" +iBestWave;
-        UL_Pasue_Wave.text = "" + iWave;
+        UL_Pause_Wave.text = "" + iWave;
     }
 
     /// <summary>
@@ -451,7 +451,7 @@ public class GameManager : MonoBehaviour {
         iDeathBlockCount++;
     }
 
-    public void OnCollsionBallCounting() {
+    public void OnCollisionBallCounting() {
         iCollisionBlockCount++;
     }
 
@@ -881,7 +881,7 @@ public class GameManager : MonoBehaviour {
             if(iShootCount<iBallCount && fShootTimer>=0.15f) {
                 GameObject g = balls[iShootCount] as GameObject;
                 SoundManager._Instantiate.playShootSound();
-                g_Player.GetComponent<Player>().ShootAnimaiton();
+                g_Player.GetComponent<Player>().ShootAnimation();
                 Vector2 v = g_Player.transform.localPosition;
                 v += (shootVelocity * 150.0f);
 
@@ -999,7 +999,7 @@ public class GameManager : MonoBehaviour {
         int iGW = (iGameWave - 1);
         Label_Wave.text = "" + iGW;
         if (iGW > iBestWave && bFail == false) {
-            bNewRecode = true;
+            bNewRecord = true;
             iBestWave = iGW;
             Label_BestWave.text = "" + iGW;
         }
@@ -1051,7 +1051,7 @@ public class GameManager : MonoBehaviour {
         Label_Wave.text = "" + k;
 
         if(k>iBestWave) {
-            bNewRecode = true;
+            bNewRecord = true;
             iBestWave = k;
             Label_BestWave.text = "" + k;            
         }
@@ -1061,11 +1061,11 @@ public class GameManager : MonoBehaviour {
         bAddCoin = false;
         iAddCoinPrevCount = 0;
         iFailCoin = iCoin;
-        if (bNewRecode) {
+        if (bNewRecord) {
             MultiPlayMenuManager._instance.PostToLeaderboard(iBestWave, MultiPlayMenuManager._instance.getCountryNumber());
         }
 
-        bNewRecode = false;
+        bNewRecord = false;
 
         g_Fail_MyCoinText.GetComponent<UILabel>().text = "" + iFailCoin;
 

@@ -48,7 +48,7 @@ public class Player : MonoBehaviour {
         transform.localPosition = v;
     }
 
-    public void ShootAnimaiton() {
+    public void ShootAnimation() {
         ani_Player.Play("Shoot");
     }
 }

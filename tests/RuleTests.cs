@@ -197,9 +197,9 @@ public class RuleTests {
     [Fact]
     public void Touch_MapsScreenPixelsOntoTheUi() {
         G.Start();
-        Assert.Equal(new Vector2(0, 0), G.Game.calcurateTargetPos(new Vector2(360, 640)));
-        Assert.Equal(new Vector2(-360, 640), G.Game.calcurateTargetPos(new Vector2(0, 1280)));
-        Assert.Equal(new Vector2(360, -640), G.Game.calcurateTargetPos(new Vector2(720, 0)));
+        Assert.Equal(new Vector2(0, 0), G.Game.calculateTargetPos(new Vector2(360, 640)));
+        Assert.Equal(new Vector2(-360, 640), G.Game.calculateTargetPos(new Vector2(0, 1280)));
+        Assert.Equal(new Vector2(360, -640), G.Game.calculateTargetPos(new Vector2(720, 0)));
     }
 
     [Theory]
