@@ -106,13 +106,13 @@ public class Ball : MonoBehaviour {
         } else if (bInRow && bInColumn == false) {
             v.x = -v.x;
         } else {
-            int ret;
+            int corner;
             if (d.y < 0) {
-                ret = d.x > 0 ? 5 : 6;
+                corner = d.x > 0 ? 5 : 6;
             } else {
-                ret = d.x > 0 ? 7 : 8;
+                corner = d.x > 0 ? 7 : 8;
             }
-            if (GameManager._Instantiate.reflectionBallfromRectangle(b, this, ret)) {
+            if (GameManager._Instantiate.reflectionBallfromRectangle(b, this, corner)) {
                 return;
             }
             v = -Velo;

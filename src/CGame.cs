@@ -249,9 +249,9 @@ public class CGame : MonoBehaviour
     {
         int cont = 0;
 
-        for (int row = 0; row < GameManager.MAX_WIDTH_CELL; row++)
+        for (int x = 0; x < GameManager.MAX_WIDTH_CELL; x++)
         {
-            for (int col = 0; col < GameManager.MAX_HEIGHT_CELL; col++)
+            for (int y = 0; y < GameManager.MAX_HEIGHT_CELL; y++)
             {
                 MultiPlayMenuManager._instance.mProgress.data.iBlocks[cont] = 0;
                 cont++;
@@ -260,34 +260,34 @@ public class CGame : MonoBehaviour
 
         cont = 0;
 
-        for (int row = 0; row < GameManager.MAX_WIDTH_CELL; row++)
+        for (int x = 0; x < GameManager.MAX_WIDTH_CELL; x++)
         {
-            for (int col = 0; col < GameManager.MAX_HEIGHT_CELL; col++)
+            for (int y = 0; y < GameManager.MAX_HEIGHT_CELL; y++)
             {
-                // Blocks go into the flat arrays in row-major order, one slot per cell, with the
+                // Blocks go into the flat arrays column by column, one slot per cell, with the
                 // counter advancing once per cell.
-                MultiPlayMenuManager._instance.mProgress.data.iBlocks[cont] = GameManager._Instantiate.iBlocks[row, col];
-                MultiPlayMenuManager._instance.mProgress.data.iBlockSkin[cont] = GameManager._Instantiate.BlockSkinIdx(row, col);
+                MultiPlayMenuManager._instance.mProgress.data.iBlocks[cont] = GameManager._Instantiate.iBlocks[x, y];
+                MultiPlayMenuManager._instance.mProgress.data.iBlockSkin[cont] = GameManager._Instantiate.BlockSkinIdx(x, y);
                 cont++;
             }
         }
 
-        int index = GameManager._Instantiate.iBallSkinIDX + 1;
-        if (index <= 1)
+        int startWave = GameManager._Instantiate.iBallSkinIDX + 1;
+        if (startWave <= 1)
         {
-            index = 1;
+            startWave = 1;
         }
         else
         {
-            index *= 10;
+            startWave *= 10;
         }
 
-        if (index >= 210)
+        if (startWave >= 210)
         {
-            index = 1;
+            startWave = 1;
         }
 
-        if (index == GameManager._Instantiate.iGameWave - 1)
+        if (startWave == GameManager._Instantiate.iGameWave - 1)
         {
             MultiPlayMenuManager._instance.mProgress.data.isPlaying = false;
         }
@@ -349,15 +349,15 @@ public class CGame : MonoBehaviour
             GameManager._Instantiate.bBallSkins[i] = MultiPlayMenuManager._instance.mProgress.data.ballSkin[i];
         }
 
-        int row, col;
-        for (row = 0; row < GameManager.MAX_WIDTH_CELL; row++)
+        int x, y;
+        for (x = 0; x < GameManager.MAX_WIDTH_CELL; x++)
         {
-            for (col = 0; col < GameManager.MAX_HEIGHT_CELL; col++)
+            for (y = 0; y < GameManager.MAX_HEIGHT_CELL; y++)
             {
-                // Each block and its skin are read from the flat save arrays at row * 10 + col, so
+                // Each block and its skin are read from the flat save arrays at x * 10 + y, so
                 // cell (2, 3) comes from slot 23.
-                GameManager._Instantiate.iBlocks[row, col] = MultiPlayMenuManager._instance.mProgress.data.iBlocks[row * 10 + col];
-                GameManager._Instantiate.iBlockSkins[row, col] = MultiPlayMenuManager._instance.mProgress.data.iBlockSkin[row * 10 + col];
+                GameManager._Instantiate.iBlocks[x, y] = MultiPlayMenuManager._instance.mProgress.data.iBlocks[x * 10 + y];
+                GameManager._Instantiate.iBlockSkins[x, y] = MultiPlayMenuManager._instance.mProgress.data.iBlockSkin[x * 10 + y];
             }
         }
 
@@ -367,9 +367,9 @@ public class CGame : MonoBehaviour
         GameManager._Instantiate.iGameWave = MultiPlayMenuManager._instance.mProgress.data.iGameWave;
         GameManager._Instantiate.iAddBallCount = MultiPlayMenuManager._instance.mProgress.data.iBallCount;
         // Only the x coordinate comes from the save. The player keeps its current y.
-        Vector2 playerPosX = GameManager._Instantiate.g_Player.transform.localPosition;
-        playerPosX.x = MultiPlayMenuManager._instance.mProgress.data.fPlayerPos;
-        GameManager._Instantiate.g_Player.transform.localPosition = playerPosX;
+        Vector2 playerPos = GameManager._Instantiate.g_Player.transform.localPosition;
+        playerPos.x = MultiPlayMenuManager._instance.mProgress.data.fPlayerPos;
+        GameManager._Instantiate.g_Player.transform.localPosition = playerPos;
 
         GameManager._Instantiate.iBestWave = MultiPlayMenuManager._instance.mProgress.data.iBestWave;
         GameManager._Instantiate.iBallSkinIDX = MultiPlayMenuManager._instance.mProgress.data.iBallSkinIdx;

@@ -160,9 +160,9 @@ public class GameManager : MonoBehaviour {
     /// Coin-counter step sizes, each 10% of the amount being counted up, so a large gain animates
     /// in about ten pulses.
     /// </summary>
-    public float iFailCoinGap = 0.0f;
-    public float iShopCoinGap = 0.0f;
-    public float iCoinGap = 0.0f;
+    public float fFailCoinGap = 0.0f;
+    public float fShopCoinGap = 0.0f;
+    public float fCoinGap = 0.0f;
 
     /// <summary>
     /// Resolves every scene object by name, so renaming any of them in the scene breaks startup
@@ -329,8 +329,8 @@ public class GameManager : MonoBehaviour {
         iCoin += addCoin;
         if(bAddCoin==false) {
             bAddCoin = true;
-            iCoinGap = iCoin - iAddCoinPrevCount;
-            iCoinGap *= 0.1f;
+            fCoinGap = iCoin - iAddCoinPrevCount;
+            fCoinGap *= 0.1f;
         }
     }
 
@@ -516,14 +516,14 @@ public class GameManager : MonoBehaviour {
 
         // Example: skin index 3 gives 4, then 40, so the run begins at wave 40 with 40 balls. Skin
         // index 0 gives 1. Any value of 210 or more falls back to 1.
-        int _sk = iBallSkinIDX + 1; 
-        if (_sk <= 1) {
-            _sk = 1;
+        int startWave = iBallSkinIDX + 1; 
+        if (startWave <= 1) {
+            startWave = 1;
         } else {
-            _sk *= 10;
+            startWave *= 10;
         }
-        if(_sk>=210) {
-            _sk = 1;
+        if(startWave>=210) {
+            startWave = 1;
         }
 
         bPlaying = false;
@@ -543,10 +543,10 @@ public class GameManager : MonoBehaviour {
         iBallCount = 0;
         // The starting balls go in as pending extra balls, and SetBalls then moves them into
         // iBallCount.
-        iAddBallCount = _sk;
+        iAddBallCount = startWave;
         SetBalls();
 
-        iGameWave = _sk;
+        iGameWave = startWave;
         addBlock();
         int k = iGameWave;
         Label_Wave.text = "" + k;
@@ -623,39 +623,39 @@ public class GameManager : MonoBehaviour {
         
 
         int i;
-        int[] tmp = new int[MAX_WIDTH_CELL];
-        // tmp becomes a shuffled list of column indices. Its last entry always takes the
+        int[] columns = new int[MAX_WIDTH_CELL];
+        // columns becomes a shuffled list of the column indices. Its last entry always takes the
         // extra-ball pickup, and the leading entries take the zombies.
-        for(i = 0; i < tmp.Length; ++i) {
-            tmp[i] = i;
+        for(i = 0; i < columns.Length; ++i) {
+            columns[i] = i;
         }
         // 셔플링
 
-        for(i = 0; i < tmp.Length; ++i) {
+        for(i = 0; i < columns.Length; ++i) {
             int rand = Random.Range(0, MAX_WIDTH_CELL);
-            int temp = tmp[rand];
-            tmp[rand] = tmp[i];
-            tmp[i] = temp;
+            int temp = columns[rand];
+            columns[rand] = columns[i];
+            columns[i] = temp;
         }
         
-        int count = tmp.Length - 1;
-        Vector2 v = new Vector2(-300.0f + (100.0f * tmp[count]), 452.0f);
-        g_Blocks[tmp[count], 1] = Instantiate(g_AddBall, Vector2.zero, Quaternion.identity, g_BlocksParent.transform);
-        g_Blocks[tmp[count], 1].transform.localPosition = v;
+        int count = columns.Length - 1;
+        Vector2 v = new Vector2(-300.0f + (100.0f * columns[count]), 452.0f);
+        g_Blocks[columns[count], 1] = Instantiate(g_AddBall, Vector2.zero, Quaternion.identity, g_BlocksParent.transform);
+        g_Blocks[columns[count], 1].transform.localPosition = v;
 
 
         // Number of zombies in the new row. Random.Range with int bounds excludes the max, so this
-        // is at most 6 and never reaches the pickup's slot, tmp[6]. From wave 700 the minimum
+        // is at most 6 and never reaches the pickup's slot, columns[6]. From wave 700 the minimum
         // rises to 2, 3 or 4.
-        int interval = 0;
+        int zombieCount = 0;
         if (iGameWave >= 900) {
-            interval = Random.Range(4, MAX_WIDTH_CELL);
+            zombieCount = Random.Range(4, MAX_WIDTH_CELL);
         } else if (iGameWave >= 800) {
-            interval = Random.Range(3, MAX_WIDTH_CELL);
+            zombieCount = Random.Range(3, MAX_WIDTH_CELL);
         } else if (iGameWave >= 700) {
-            interval = Random.Range(2, MAX_WIDTH_CELL);
+            zombieCount = Random.Range(2, MAX_WIDTH_CELL);
         } else {
-            interval = Random.Range(1, MAX_WIDTH_CELL);
+            zombieCount = Random.Range(1, MAX_WIDTH_CELL);
         }
         // 블럭 crush 방지 ..
         
@@ -673,14 +673,14 @@ public class GameManager : MonoBehaviour {
         
         // A nearly empty board gets a full row of six zombies.
         if(blockCount <= 3) {
-            interval = MAX_WIDTH_CELL - 1;
+            zombieCount = MAX_WIDTH_CELL - 1;
         }
 
         int limitZombie = 0;
 
         // Each zombie has a chance to get limitZombie = wave, doubling its HP. The later bands
         // give higher odds. At wave 40, for example, HP is 40, or 80 with the last roll.
-        for(i=0; i<interval; ++i) {
+        for(i=0; i<zombieCount; ++i) {
             // 좀비 증식..
             if (Random.Range(1, 100) > 10 && iGameWave >= 900) {
                 limitZombie = iGameWave;
@@ -705,22 +705,22 @@ public class GameManager : MonoBehaviour {
             }
 
 
-            v = new Vector2(-300.0f + (100 * tmp[i]), 452.0f);
-            g_Blocks[tmp[i], 1] = Instantiate(g_Block, Vector2.zero, Quaternion.identity, g_BlocksParent.transform);
-            g_Blocks[tmp[i], 1].transform.localPosition = v;
-            g_Blocks[tmp[i], 1].GetComponent<Block>().setIdx(tmp[i], 1);
-            g_Blocks[tmp[i], 1].GetComponent<Block>().SetHp(iGameWave + limitZombie,false);
+            v = new Vector2(-300.0f + (100 * columns[i]), 452.0f);
+            g_Blocks[columns[i], 1] = Instantiate(g_Block, Vector2.zero, Quaternion.identity, g_BlocksParent.transform);
+            g_Blocks[columns[i], 1].transform.localPosition = v;
+            g_Blocks[columns[i], 1].GetComponent<Block>().setIdx(columns[i], 1);
+            g_Blocks[columns[i], 1].GetComponent<Block>().SetHp(iGameWave + limitZombie,false);
         }
 
-        // The coin uses slot interval+2, which stays at or below 5 when interval < 4, so it never
-        // overwrites a zombie or the pickup.
-        if (interval < 4) {
+        // The coin uses slot zombieCount+2, which stays at or below 5 when zombieCount < 4, so it
+        // never overwrites a zombie or the pickup.
+        if (zombieCount < 4) {
             int randomCoin = Random.RandomRange(0, 100);
             if (randomCoin > 50) {
                 // 행운의 동전
-                v = new Vector2(-300.0f + (100.0f * tmp[interval + 2]), 452.0f);
-                g_Blocks[tmp[interval + 2], 1] = Instantiate(g_Coin, Vector2.zero, Quaternion.identity, g_BlocksParent.transform);
-                g_Blocks[tmp[interval + 2], 1].transform.localPosition = v;
+                v = new Vector2(-300.0f + (100.0f * columns[zombieCount + 2]), 452.0f);
+                g_Blocks[columns[zombieCount + 2], 1] = Instantiate(g_Coin, Vector2.zero, Quaternion.identity, g_BlocksParent.transform);
+                g_Blocks[columns[zombieCount + 2], 1].transform.localPosition = v;
             }
         }
 
@@ -746,16 +746,16 @@ public class GameManager : MonoBehaviour {
             }
         }
 
-        // A new bomb is added only when none remain. It uses slot interval+1, between the zombies
-        // and a possible coin.
-        if (interval < 5 && bombCount <=0) {
+        // A new bomb is added only when none remain. It uses slot zombieCount+1, between the
+        // zombies and a possible coin.
+        if (zombieCount < 5 && bombCount <=0) {
             int randomBomb = Random.RandomRange(0, 100);
             if (randomBomb > 50) {
                 // 폭탄
-                v = new Vector2(-300.0f + (100 * tmp[interval + 1]), 452.0f);
-                g_Blocks[tmp[interval + 1], 1] = Instantiate(g_Bomb, Vector2.zero, Quaternion.identity, g_BlocksParent.transform);
-                g_Blocks[tmp[interval + 1], 1].transform.localPosition = v;
-                g_Blocks[tmp[interval + 1], 1].GetComponent<Bomb>().SetIDX(tmp[interval + 1], 1);
+                v = new Vector2(-300.0f + (100 * columns[zombieCount + 1]), 452.0f);
+                g_Blocks[columns[zombieCount + 1], 1] = Instantiate(g_Bomb, Vector2.zero, Quaternion.identity, g_BlocksParent.transform);
+                g_Blocks[columns[zombieCount + 1], 1].transform.localPosition = v;
+                g_Blocks[columns[zombieCount + 1], 1].GetComponent<Bomb>().SetIDX(columns[zombieCount + 1], 1);
             }
 
         }
@@ -1095,8 +1095,8 @@ public class GameManager : MonoBehaviour {
 
         bFail = true;
         refresh_FailCoin();
-        iFailCoinGap = iCoin - iFailCoin;
-        iFailCoinGap *= 0.1f;
+        fFailCoinGap = iCoin - iFailCoin;
+        fFailCoinGap *= 0.1f;
 
 
     }
@@ -1141,8 +1141,8 @@ public class GameManager : MonoBehaviour {
         prevCoin = iCoin;
         bShopWatchVideo = true;
 
-        iShopCoinGap = iCoin - iShopCoin;
-        iShopCoinGap *= 0.1f;
+        fShopCoinGap = iCoin - iShopCoin;
+        fShopCoinGap *= 0.1f;
 
     }
 
@@ -1196,7 +1196,7 @@ public class GameManager : MonoBehaviour {
                 = coin_scale;
 
             if(fShopWatchTime>1f) {
-                int iGain = (int)iShopCoinGap;
+                int iGain = (int)fShopCoinGap;
                 iShopCoin += iGain;
                 fShopWatchTime = 0.0f;
                 SoundManager._Instantiate.playCoinSound();
@@ -1246,10 +1246,10 @@ public class GameManager : MonoBehaviour {
 
                
 
-                if(iCoinGap<=10) {
+                if(fCoinGap<=10) {
                     iAddCoinPrevCount++;
                 } else {
-                    int _gap_cut = (int)iCoinGap;
+                    int _gap_cut = (int)fCoinGap;
                     iAddCoinPrevCount += _gap_cut;
                 }
                 
@@ -1275,21 +1275,21 @@ public class GameManager : MonoBehaviour {
             // Fail-screen coin count-up with the same 10% stepping. After it finishes, another
             // rewarded video is offered only if the continue has already been used.
             fFailTime += Time.deltaTime*20;
-            Vector2 _cs = g_Fail_MyCoin.transform.localScale;
-            Vector2 _es = g_Fail_MyCoinText.transform.localScale;
-            Vector2 th_scale = _cs;
-            Vector2 th_ADD_scale = _es;
+            Vector2 coin_scale = g_Fail_MyCoin.transform.localScale;
+            Vector2 text_scale = g_Fail_MyCoinText.transform.localScale;
+            Vector2 th_coin_scale = coin_scale;
+            Vector2 th_text_scale = text_scale;
 
-            th_ADD_scale.x = _es.x - 1.3f;
-            th_ADD_scale.y = _es.y - 1.3f;
-            th_scale.x = _cs.x - 1.2f;
-            th_scale.y = _cs.y - 1.2f;
+            th_text_scale.x = text_scale.x - 1.3f;
+            th_text_scale.y = text_scale.y - 1.3f;
+            th_coin_scale.x = coin_scale.x - 1.2f;
+            th_coin_scale.y = coin_scale.y - 1.2f;
 
-            _cs -= th_scale * fFailTime;
-            _es -= th_ADD_scale * fFailTime;
+            coin_scale -= th_coin_scale * fFailTime;
+            text_scale -= th_text_scale * fFailTime;
 
-            g_Fail_MyCoin.transform.localScale = _cs;
-            g_Fail_MyCoinText.transform.localScale = _es;
+            g_Fail_MyCoin.transform.localScale = coin_scale;
+            g_Fail_MyCoinText.transform.localScale = text_scale;
 
             if (fFailTime>1.0f) {
                 g_Fail_MyCoin.transform.localScale = new Vector2(1.0f,1.0f);
@@ -1298,10 +1298,10 @@ public class GameManager : MonoBehaviour {
                 SoundManager._Instantiate.playCoinSound();
                 fFailTime = 0.0f;
 
-                if(iFailCoinGap<=10) {
+                if(fFailCoinGap<=10) {
                     iFailCoin += 1;
                 } else {
-                    int _gap_cut = (int)iFailCoinGap;
+                    int _gap_cut = (int)fFailCoinGap;
                     iFailCoin += _gap_cut;
                 }
                 g_Fail_MyCoinText.GetComponent<UILabel>().text = "" + iFailCoin;
@@ -1656,18 +1656,18 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Corner hit on zombie b (ret 5..8 select the corner). A diagonal neighbour reverses the ball,
+    /// Corner hit on zombie b (corner 5..8). A diagonal neighbour reverses the ball,
     /// a side neighbour flips y, and a vertical neighbour flips x, so the ball does not slip into
     /// the seam. Speed is reset to BALL_SPEED. Returns false when no neighbour applies, leaving the
     /// bounce to the caller.
     /// </summary>
-    public bool reflectionBallfromRectangle(Block b, Ball c,int ret) {
+    public bool reflectionBallfromRectangle(Block b, Ball c,int corner) {
         c.FrameCheck = false;
         int xIdx;
         int yIdx;
         Vector2 vec;
 
-        if(ret==5) {
+        if(corner==5) {
             xIdx = b.xIdx + 1;
             yIdx = b.yIdx + 1;
 
@@ -1698,7 +1698,7 @@ public class GameManager : MonoBehaviour {
                 c.rg.velocity = vec.normalized * BALL_SPEED;
                 return true;
             }
-        } else if(ret==6) {
+        } else if(corner==6) {
             xIdx = b.xIdx - 1;
             yIdx = b.yIdx + 1;
 
@@ -1727,7 +1727,7 @@ public class GameManager : MonoBehaviour {
                 c.rg.velocity = vec.normalized * BALL_SPEED;
                 return true;
             }
-        } else if(ret==7) {
+        } else if(corner==7) {
             xIdx = b.xIdx + 1;
             yIdx = b.yIdx - 1;
             if (hasBlock(xIdx, yIdx)) {
@@ -1754,7 +1754,7 @@ public class GameManager : MonoBehaviour {
                 c.rg.velocity = vec.normalized * BALL_SPEED;
                 return true;
             }
-        } else if(ret==8) {
+        } else if(corner==8) {
             xIdx = b.xIdx - 1;
             yIdx = b.yIdx - 1;
             if (hasBlock(xIdx, yIdx)) {

@@ -50,17 +50,17 @@ public class RuleTests {
     [InlineData(8, -1, -1, true, true)]
     [InlineData(8, -1, 0, false, true)]
     [InlineData(8, 0, -1, true, false)]
-    public void CornerBounce_FollowsTheNeighbourOfThatCorner(int ret, int dx, int dy, bool bFlipX, bool bFlipY) {
+    public void CornerBounce_FollowsTheNeighbourOfThatCorner(int corner, int dx, int dy, bool bFlipX, bool bFlipY) {
         StartOnEmptyBoard();
         Block b = G.Put("Zombie", 3, 4).GetComponent<Block>();
         GameObject g = G.GM.balls[0] as GameObject;
         g.SetActive(true);
         Ball c = g.GetComponent<Ball>();
         c.Velo = new Vector2(3, 4);
-        Assert.False(G.GM.reflectionBallfromRectangle(b, c, ret));
+        Assert.False(G.GM.reflectionBallfromRectangle(b, c, corner));
 
         G.Put("Zombie", 3 + dx, 4 + dy);
-        Assert.True(G.GM.reflectionBallfromRectangle(b, c, ret));
+        Assert.True(G.GM.reflectionBallfromRectangle(b, c, corner));
         Assert.Equal(bFlipX ? -0.6f : 0.6f, c.rg.velocity.x / GameManager.BALL_SPEED, 3);
         Assert.Equal(bFlipY ? -0.8f : 0.8f, c.rg.velocity.y / GameManager.BALL_SPEED, 3);
     }
