@@ -354,10 +354,10 @@ public class CGame : MonoBehaviour
         {
             for (y = 0; y < GameManager.MAX_HEIGHT_CELL; y++)
             {
-                // Each block and its skin are read from the flat save arrays at x * 10 + y, so
-                // cell (2, 3) comes from slot 23.
-                GameManager._Instantiate.iBlocks[x, y] = MultiPlayMenuManager._instance.mProgress.data.iBlocks[x * 10 + y];
-                GameManager._Instantiate.iBlockSkins[x, y] = MultiPlayMenuManager._instance.mProgress.data.iBlockSkin[x * 10 + y];
+                // Each block and its skin are read from the flat save arrays at
+                // x * MAX_HEIGHT_CELL + y, so cell (2, 3) comes from slot 23.
+                GameManager._Instantiate.iBlocks[x, y] = MultiPlayMenuManager._instance.mProgress.data.iBlocks[x * GameManager.MAX_HEIGHT_CELL + y];
+                GameManager._Instantiate.iBlockSkins[x, y] = MultiPlayMenuManager._instance.mProgress.data.iBlockSkin[x * GameManager.MAX_HEIGHT_CELL + y];
             }
         }
 

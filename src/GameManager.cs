@@ -212,7 +212,7 @@ public class GameManager : MonoBehaviour {
         UL_FailCoin = GameObject.Find("Label_Coin").GetComponent<UILabel>();
         UL_FailNowWave = GameObject.Find("NowWave_Label").GetComponent<UILabel>();
         
-        P_smoke = new ParticleSystem[7];
+        P_smoke = new ParticleSystem[MAX_WIDTH_CELL];
         P_smoke[0] = GameObject.Find("Smoke1").GetComponent<ParticleSystem>();
         P_smoke[1] = GameObject.Find("Smoke2").GetComponent<ParticleSystem>();
         P_smoke[2] = GameObject.Find("Smoke3").GetComponent<ParticleSystem>();
@@ -236,7 +236,7 @@ public class GameManager : MonoBehaviour {
         st_BallSkins = new string[20];
         bBallSkins[0] = true;
         bPlaying = false;
-        for (int i = 0; i < 20; ++i) {
+        for (int i = 0; i < st_BallSkins.Length; ++i) {
             int k = i + 1;
             st_BallSkins[i] = "bullet" + k;
         }
@@ -405,9 +405,7 @@ public class GameManager : MonoBehaviour {
     /// </summary>
     public int BlockSkinIdx(int _x, int _y) {
         if (hasBlock(_x, _y)) {
-            GameObject g = g_Blocks[_x, _y];
-            int iBlockSkinIdx = g.GetComponent<Block>().iBlockSkinIdx;
-            return iBlockSkinIdx;
+            return g_Blocks[_x, _y].GetComponent<Block>().iBlockSkinIdx;
            
         }
         return -1;
@@ -425,7 +423,7 @@ public class GameManager : MonoBehaviour {
         v.y += 50.0f;
         g_Lines = new GameObject[58];
         GameObject g = null;
-        for (int i = 0; i < 58; ++i) {
+        for (int i = 0; i < g_Lines.Length; ++i) {
             v.y += 50.0f + sv.y;
             v.x += sv.x;
             g = Instantiate(g_Line, v, Quaternion.identity, g_LineParent.transform);
@@ -548,8 +546,7 @@ public class GameManager : MonoBehaviour {
 
         iGameWave = startWave;
         addBlock();
-        int k = iGameWave;
-        Label_Wave.text = "" + k;
+        Label_Wave.text = "" + iGameWave;
         Label_BallCount.text = "" + iBallCount;
         Label_BestWave.text = "" + iBestWave;
 
@@ -606,8 +603,8 @@ public class GameManager : MonoBehaviour {
         _pos.x = _width;
         g_Fail_MyCoin.transform.localPosition = _pos;
 
-        UL_FailCoin.GetComponent<UILabel>().AssumeNaturalSize();
-        _width = -50 - UL_FailCoin.GetComponent<UILabel>().width;
+        UL_FailCoin.AssumeNaturalSize();
+        _width = -50 - UL_FailCoin.width;
 
         _pos = UL_FailCoin.transform.localPosition;
         _pos.x = _width + 80;
@@ -1075,8 +1072,6 @@ public class GameManager : MonoBehaviour {
             CGame._Instantiate.U_Fail_Sound.spriteName = "sound off"; // Off;
         }
 
-        k = iGameWave;
-           
         UL_FailNowWave.text = "" + iGameWave;
         UL_FailCoin.text = "+" + iLastAddCoin;
         UL_FailBest.text = "" + iBestWave;
@@ -1196,8 +1191,7 @@ public class GameManager : MonoBehaviour {
                 = coin_scale;
 
             if(fShopWatchTime>1f) {
-                int iGain = (int)fShopCoinGap;
-                iShopCoin += iGain;
+                iShopCoin += (int)fShopCoinGap;
                 fShopWatchTime = 0.0f;
                 SoundManager._Instantiate.playCoinSound();
                 // 최종 수치값
@@ -1249,8 +1243,7 @@ public class GameManager : MonoBehaviour {
                 if(fCoinGap<=10) {
                     iAddCoinPrevCount++;
                 } else {
-                    int _gap_cut = (int)fCoinGap;
-                    iAddCoinPrevCount += _gap_cut;
+                    iAddCoinPrevCount += (int)fCoinGap;
                 }
                 
                 Label_Coin.gameObject.transform.localScale = new Vector2(1f, 1f);
@@ -1301,8 +1294,7 @@ public class GameManager : MonoBehaviour {
                 if(fFailCoinGap<=10) {
                     iFailCoin += 1;
                 } else {
-                    int _gap_cut = (int)fFailCoinGap;
-                    iFailCoin += _gap_cut;
+                    iFailCoin += (int)fFailCoinGap;
                 }
                 g_Fail_MyCoinText.GetComponent<UILabel>().text = "" + iFailCoin;
 
@@ -1474,7 +1466,7 @@ public class GameManager : MonoBehaviour {
         Time.timeScale = 1.0f;
         for (int i = 0; i < MAX_WIDTH_CELL; ++i) {
             if (g_Blocks[i,8] != null) {
-                if(g_Blocks[i,8].gameObject.tag == "BLOCK") {
+                if(g_Blocks[i,8].tag == "BLOCK") {
                     return;
                 }
             }
@@ -1482,7 +1474,7 @@ public class GameManager : MonoBehaviour {
 
         for(int i=0; i<MAX_WIDTH_CELL; ++i) {
             if(g_Blocks[i,7]!=null) {
-                if(g_Blocks[i,7].gameObject.tag=="BLOCK") {
+                if(g_Blocks[i,7].tag=="BLOCK") {
 
                     ani_Kill.Play("Danger");
                     SoundManager._Instantiate.playSound(12,0.5f);
@@ -1598,8 +1590,6 @@ public class GameManager : MonoBehaviour {
         player.PlayerRotate(velX);
 
         
-
-        float rayAim = g_Player.GetComponent<Player>().ShootAim();
 
         
         Vector2 vec2 = g_Player.transform.localPosition;

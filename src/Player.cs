@@ -28,10 +28,6 @@ public class Player : MonoBehaviour {
         return new Vector2(Mathf.Sin(fRad), Mathf.Cos(fRad));
     }
 
-    public float ShootAim() {
-        return fAimAngle;
-    }
-
     public void init() {
         fNextPosX = 0.0f;
         OnMove();

@@ -48,7 +48,6 @@ namespace UnityEngine {
             Engine.roots.Add(this);
         }
 
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return bActive; } }
         public bool activeInHierarchy {
             get {
