@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class JobTests {
+public class PlayTests {
     [Fact]
     public void Start_FreshSaveShowsTheMenu() {
         G.Start();
